@@ -23,7 +23,8 @@ namespace UnityEngine
         public static void Frame(float seconds)
         {
             Time.deltaTime = seconds;
-            Time.time += seconds;
+            // Kept to whole microseconds, so that frames of a float length add up to their game time.
+            Time.time = Math.Round(Time.time + seconds, 6);
             List<GameObject> objects = Active(roots).ToList();
             List<MonoBehaviour> behaviours = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
@@ -56,6 +57,8 @@ namespace UnityEngine
                     SendAll(b.gameObject, message, a);
                 }
             }
+            // A pair that a message hid stops touching; shown again, it enters anew.
+            overlapping.RemoveWhere(pair => !pair.Item1.gameObject.activeInHierarchy || !pair.Item2.gameObject.activeInHierarchy);
             touching = overlapping;
 
             foreach (MonoBehaviour behaviour in behaviours)
@@ -63,7 +66,7 @@ namespace UnityEngine
                 Send(behaviour, "Update");
             }
 
-            for (int due; (due = schedule.FindIndex(s => s.due <= Time.time + 1e-6)) >= 0;)
+            for (int due; (due = schedule.FindIndex(s => s.due <= Time.time)) >= 0;)
             {
                 (MonoBehaviour owner, _, Action run) = schedule[due];
                 schedule.RemoveAt(due);
