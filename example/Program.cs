@@ -112,7 +112,6 @@ public static class Scenes
         {
             GameObject pickup = At(name, x, y);
             pickup.AddComponent<HealthCollectible>();
-            pickup.AddComponent<SpriteRenderer>().sprite = new Sprite("health");
             pickup.AddComponent<Collider2D>();
         }
     }
