@@ -48,7 +48,6 @@ public static class Scenes
         GameManager gameManager = manager.AddComponent<GameManager>();
         gameManager.textScore = new GameObject("Score", manager).AddComponent<TextMeshProUGUI>();
         gameManager.gameOver = new GameObject("GameOver", manager).AddComponent<TextMeshProUGUI>();
-        gameManager.gameOver.text = "Game over";
         gameManager.gameOver.gameObject.SetActive(false);
         gameManager.restart = new GameObject("Restart", manager).AddComponent<Button>();
         gameManager.restart.gameObject.SetActive(false);
