@@ -96,9 +96,7 @@ public class MasterController : MonoBehaviour
 
             if (correctTool)
             {
-                // Adds to Score directly, bypassing increaseScore's cap and decreaseScore's
-                // game-over check.
-                gameManager.Score += 10;
+                gameManager.increaseScore(10);
             }
             else
             {

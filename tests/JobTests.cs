@@ -219,13 +219,15 @@ public class JobTests
     public void DeliveryScoresEachToolEmptiesTheInventoryAndSetsANewTask()
     {
         Scenes.Load("Workshop");
+        Manager.Score = 95;
         List<GameObject> before = Tools;
         Touch(before.First(tool => Listed.Contains(Name(tool))));
         Touch(UnlistedTool());
 
         Touch(Master);
 
-        Assert.Equal(100 + 10 - 20, Manager.Score);
+        // The listed tool's +10 stops at the maximum of 100.
+        Assert.Equal(100 - 20, Manager.Score);
         Assert.Empty(InventoryController.instance.itemControllers);
         Assert.All(Enumerable.Range(1, 4), slot => Assert.Null(SlotSprite(slot)));
         Assert.All(before, tool => Assert.False(tool));
