@@ -3,12 +3,11 @@ using UnityEngine;
 public class Spikes : MonoBehaviour
 {
     /// <summary>
-    /// The parameter is the entering collider, not the spikes; damage each physics step is limited
-    /// by the invincibility window.
+    /// Damage each physics step is limited by the invincibility window.
     /// </summary>
-    void OnTriggerStay2D(Collider2D spikes)
+    void OnTriggerStay2D(Collider2D other)
     {
-        RubyController controller = spikes.GetComponent<RubyController>();
+        RubyController controller = other.GetComponent<RubyController>();
 
         if (controller != null && controller.health > 0)
         {
