@@ -10,8 +10,8 @@ public class PlayerController : MonoBehaviour
     [SerializeField] private AudioClip clipHelperSteps;
     [SerializeField] private AudioClip clipToolPicked;
     private float speed = 10.0f;
-    private float posX;
-    private float posY;
+    private float horizontalInput;
+    private float verticalInput;
 
     private SpriteRenderer GetSpriter => GetComponent<SpriteRenderer>();
     private GameManager gameManagerScript;
@@ -33,25 +33,25 @@ public class PlayerController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        posX = Input.GetAxis("Horizontal");
-        posY = Input.GetAxis("Vertical");
+        horizontalInput = Input.GetAxis("Horizontal");
+        verticalInput = Input.GetAxis("Vertical");
 
         // Input is zeroed only toward the bounds, so the helper can always move back inside x
         // -14..12.
-        if ((transform.position.x < -14f && posX < 0) || (transform.position.x > 12f && posX > 0))
+        if ((transform.position.x < -14f && horizontalInput < 0) || (transform.position.x > 12f && horizontalInput > 0))
         {
-            posX = 0;
+            horizontalInput = 0;
         }
 
         // Same rule vertically for y -5..6.
-        if ((transform.position.y > 6f && posY > 0) || (transform.position.y < -5f && posY < 0))
+        if ((transform.position.y > 6f && verticalInput > 0) || (transform.position.y < -5f && verticalInput < 0))
         {
-            posY = 0;
+            verticalInput = 0;
         }
 
         // Any nonzero axis input counts as running, including analog drift.
-        MoveState m = ((Mathf.Abs(posX) > 0) || (Mathf.Abs(posY) > 0)) ? MoveState.running : MoveState.standing;
-        transform.position += new Vector3(posX, posY, 0) * speed * Time.deltaTime;
+        MoveState m = ((Mathf.Abs(horizontalInput) > 0) || (Mathf.Abs(verticalInput) > 0)) ? MoveState.running : MoveState.standing;
+        transform.position += new Vector3(horizontalInput, verticalInput, 0) * speed * Time.deltaTime;
         PlaySound(m);
         RenderSprite(m);
     }
@@ -113,7 +113,7 @@ public class PlayerController : MonoBehaviour
         // input.
         if (renderMood == Mood.terror)
         {
-            if (posX < 0)
+            if (horizontalInput < 0)
             {
                 // Facing left is done by a 180° turn about Y rather than flipX.
                 transform.localRotation = Quaternion.Euler(0, 180, 0);
@@ -131,7 +131,7 @@ public class PlayerController : MonoBehaviour
         {
             case MoveState.running:
             {
-                if (posX < 0)
+                if (horizontalInput < 0)
                 {
                     transform.localRotation = Quaternion.Euler(0, 180, 0);
                 }
