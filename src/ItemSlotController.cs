@@ -13,12 +13,12 @@ public class ItemSlotController : MonoBehaviour
     /// Expects a child named "Image" with an Image component, otherwise this throws.
     /// </summary>
     public void UpdateInfo() {
-        Image Image = transform.Find("Image").GetComponent<Image>();
+        Image image = transform.Find("Image").GetComponent<Image>();
         if (item){
-            Image.sprite = item.GetSprite;
+            image.sprite = item.GetSprite;
         }
         else{
-            Image.sprite = null;
+            image.sprite = null;
         }
     }
 
