@@ -56,7 +56,7 @@ public class GameManager : MonoBehaviour
                     // cell throws.
                     if (tabSplit[i] != "")
                     {
-                        toolList.Add(new Tool(tabSplit[i].ToString().ToLower(), int.Parse(tabSplit[i + 1])));
+                        toolList.Add(new Tool(tabSplit[i].ToLower(), int.Parse(tabSplit[i + 1])));
                     }
                 }
                 toolMap.Add(idx, toolList);

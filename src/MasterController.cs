@@ -137,7 +137,7 @@ public class MasterController : MonoBehaviour
     {
         // Integer Range excludes the upper bound, so the index is 0..Count-1; an empty list gives
         // 0 and the lookup throws.
-        currentIdx = Mathf.RoundToInt(UnityEngine.Random.Range(0, gameManager.descriptions.Count));
+        currentIdx = UnityEngine.Random.Range(0, gameManager.descriptions.Count);
         winningId = currentIdx;
         currentTools = gameManager.toolMap[currentIdx];
         spawnObject.createTools(currentTools);
@@ -157,6 +157,6 @@ public class MasterController : MonoBehaviour
     void RenderText()
     {
         messageCanvas = GetComponentInChildren<Canvas>();
-        messageCanvas.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = gameManager.descriptions[currentIdx].ToString();
+        messageCanvas.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = gameManager.descriptions[currentIdx];
     }
 }

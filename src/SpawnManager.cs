@@ -85,7 +85,7 @@ public class SpawnManager : MonoBehaviour
             // Picks a free slot at random; more than four tools would loop forever.
             while (true)
             {
-                posIdx = Mathf.RoundToInt(Random.Range(0, hasTask.Length));
+                posIdx = Random.Range(0, hasTask.Length);
                 if (!hasTask[posIdx])
                 {
                     break;
@@ -120,7 +120,7 @@ public class SpawnManager : MonoBehaviour
             Vector3 spawnPos = new Vector3(xSpawnPosList[i], ySpawnPosList[i], spawnPosZ);
             // Fillers only come from prefabs 0..3, and their names come from the map's enumeration
             // order.
-            int tag = Mathf.RoundToInt(Random.Range(0, maxTools));
+            int tag = Random.Range(0, maxTools);
             GameObject spawnTool = Instantiate(toolsPrefabs[tag],
                 spawnPos,
                 toolsPrefabs[i].transform.rotation);

@@ -53,7 +53,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) => Math.Abs(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int Clamp(int value, int min, int max) => Math.Clamp(value, min, max);
     }
 
