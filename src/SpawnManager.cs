@@ -108,8 +108,6 @@ public class SpawnManager : MonoBehaviour
             hasTask[posIdx] = true;
         }
 
-        // This value is not used below.
-        int helper = Random.Range(0, toolsPrefabs.Length);
         for (int i = 0; i < maxTools; i++)
         {
             if (hasTask[i])
