@@ -49,7 +49,7 @@ public class SpawnManager : MonoBehaviour
             overlapping = false;
             xSpawnPosList.Clear();
             ySpawnPosList.Clear();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < maxTools; i++)
             {
                 xSpawnPosList.Add(rand.Next(xMinSpawnPos, xMaxSpawnPos));
                 ySpawnPosList.Add(rand.Next(yMinSpawnPos, yMaxSpawnPos));
